@@ -1,0 +1,106 @@
+using System;
+using System.Collections.Generic;
+
+using SharpDX;
+using SharpDX.Toolkit.Graphics;
+using SharpDX.Toolkit.Input;
+namespace Symetra
+{
+    class Light
+    {
+        public Vector3 position { get; private set; }
+        public Light(Vector3 position)
+        {
+            this.position = position;
+        }
+
+        /// <summary>
+        /// Moves the light with the keys relative to the camera direction, one key per frame, then
+        /// clamps each axis to the room box from -1 to 1.
+        /// </summary>
+        public void update(KeyboardState keyboardstate, List<SmallCube> _cube)
+        {
+            foreach (SmallCube _cubes in _cube)
+            {
+                double spam = Vector3.Distance(this.position, _cubes.position);
+                // Whenever the light is this close to a cube, it keeps only 1% of its position,
+                // pulling it hard toward the room centre.
+                if (spam <= System.Math.Sqrt(System.Math.Pow(_cubes.scale, 3)))
+                {
+                    position = Vector3.Subtract(position, Vector3.Multiply(position, 0.99f));
+                }
+            }
+
+            // Projects the camera direction onto the floor and normalises it, so W and S move
+            // horizontally whatever the camera pitch; a camera straight above the origin makes the
+            // length zero.
+            Vector3 campos = -World.cameraPositionGetter;
+            campos.Y = 0;
+            campos /= campos.Length();
+            campos *= new Vector3(-1, 1, 1);
+            Vector3 sidecam = Vector3.Cross(campos, new Vector3(0, 1, 0));
+            // Step size per frame for each key.
+            float blub = 0.010f;
+            if (keyboardstate.IsKeyDown(Keys.D))
+            {
+                position -= sidecam * blub;
+            }
+            else if (keyboardstate.IsKeyDown(Keys.A))
+            {
+                position += sidecam * blub;
+            }
+            else if (keyboardstate.IsKeyDown(Keys.W))
+            {
+                position += campos * blub;
+
+
+            }
+            else if (keyboardstate.IsKeyDown(Keys.S))
+            {
+                position -= campos * blub;
+            }
+
+            else if (keyboardstate.IsKeyDown(Keys.Q) && position.Y >= -1)
+            {
+                position -= new Vector3(0, 1, 0) * blub;
+            }
+            else if (keyboardstate.IsKeyDown(Keys.E) && position.Y <= 1)
+            {
+                position += new Vector3(0, 1, 0) * blub;
+            }
+
+
+            // Clamping tests a copy of the position taken before any axis is clamped.
+            Vector3 checkpos = Vector3.Add(position, new Vector3(0, 0, 0));
+
+            if (checkpos.X < -1)
+            {
+                position = Vector3.Add(new Vector3(-1, 0, 0), new Vector3(0, position.Y, position.Z));
+            }
+            if (checkpos.X > 1)
+            {
+                position = Vector3.Add(new Vector3(1, 0, 0), new Vector3(0, position.Y, position.Z));
+            }
+            if (checkpos.Y < -1)
+            {
+
+                position = Vector3.Add(new Vector3(0, -1, 0), new Vector3(position.X, 0, position.Z));
+            }
+            if (checkpos.Y > 1)
+            {
+
+                position = Vector3.Add(new Vector3(0, 1, 0), new Vector3(position.X, 0, position.Z));
+            }
+            if (checkpos.Z < -1)
+            {
+
+                position = Vector3.Add(new Vector3(0, 0, -1), new Vector3(position.X, position.Y, 0));
+            }
+            if (checkpos.Z > 1)
+            {
+
+                position = Vector3.Add(new Vector3(0, 0, 1), new Vector3(position.X, position.Y, 0));
+            }
+        }
+    }
+}
