@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.IO;
 using Assimp;
-using Assimp.Configs;
 using SharpDX;
 using SharpDX.Toolkit;
 using SharpDX.Toolkit.Graphics;
@@ -320,7 +319,7 @@ namespace Symetra {
 
           List<Shadow> shadows = outerCube.getAllShadows();
 
-          ShadowHexagon[] jumper = jumpNRun.jumper;
+          ShadowHexagon[] jumper = (ShadowHexagon[])jumpNRun.jumper;
           // Walker shapes come first, then the cube shadows; both are drawn the same way.
           ShadowHexagon[] joint = new ShadowHexagon[shadows.Count + jumper.Length];
           int i;
@@ -329,7 +328,7 @@ namespace Symetra {
           }
           int j = jumper.Length;
           foreach (Shadow s in shadows) {
-              joint[j++] = s;
+              joint[j++] = (ShadowHexagon)s;
           }
 
           DrawShadowAndLight(joint, outerCube.getGoalHex(), outerCube.light, gameTime);
