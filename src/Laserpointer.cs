@@ -34,12 +34,12 @@ namespace Symetra
         }
         /// <summary>
         /// Pushes the dot out along the edge normal by the overlap plus a margin and blocks side
-        /// movement for this frame; callers pass a negative distance, so the net push is small.
+        /// movement for this frame; callers pass the overlap as a negative distance.
         /// </summary>
         public void moveOutOfIntersection(Vector2 normal, float distance)
         {
             normal.Normalize();
-            this.position += normal * (distance +  0.06f);
+            this.position += normal * (0.06f - distance);
             canMove = false;
 
         }
@@ -55,7 +55,7 @@ namespace Symetra
         /// </summary>
         public void update(KeyboardState keyboardstate)
         {
-            if (this.position.Y - radius < -1)
+            if (this.position.Y - radius <= -1)
             {
                 this.position.Y = radius - 1;
                 isOnGround = true;

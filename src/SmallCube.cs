@@ -11,18 +11,18 @@ namespace Symetra
         public float scale;
 
         /// <summary>
-        /// Adds scale to every axis of the corner, which is twice the true centre of the cube
-        /// spanned by getCorners; with position (0,0,0) and scale 2 it gives (2,2,2).
+        /// The centre of the cube spanned by getCorners, half a scale from the corner on every
+        /// axis; with position (0,0,0) and scale 2 it is (1,1,1).
         /// </summary>
         public Vector3 middlePoint
         {
             get
             {
-                return this.position + this.scale * Vector3.One;
+                return this.position + this.scale / 2 * Vector3.One;
             }
             set
             {
-                this.position = value - this.scale * Vector3.One;
+                this.position = value - this.scale / 2 * Vector3.One;
             }
         }
 

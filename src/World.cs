@@ -312,8 +312,6 @@ namespace Symetra {
       if (!menu.menu) {
           DrawBox(gameTime);
 
-          shadowEffect.CurrentTechnique.Passes[0].Apply();
-
 
           GraphicsDevice.SetRasterizerState(noneCullingState);
 
@@ -337,7 +335,6 @@ namespace Symetra {
           
           // The small cubes are drawn with front faces culled, so only their back faces show.
           GraphicsDevice.SetRasterizerState(frontfaceCullingState);
-          m_simpleEffect.CurrentTechnique.Passes[0].Apply();
 
           {
               List<SmallCube> cubes = new List<SmallCube>(outerCube.cubes.Count);
@@ -345,6 +342,8 @@ namespace Symetra {
                   cubes.Add(c);
               }
               AssembleCubes(cubes);
+              // Applied after AssembleCubes has set the cube textures.
+              m_simpleEffect.CurrentTechnique.Passes[0].Apply();
               DrawCubes(cubes.Count);
               base.Draw(gameTime);
           }
@@ -445,8 +444,8 @@ namespace Symetra {
         vertices[k++] = new VertexPositionColor(lightPyramid[3], lightColor);
 
 
-        // The buffer is created anew every frame and released only when content is unloaded.
-        var vertexBuffer = ToDisposeContent(Buffer.Vertex.New(GraphicsDevice, vertices, SharpDX.Direct3D11.ResourceUsage.Immutable));
+        // The buffer is created anew every frame and released after its draw.
+        var vertexBuffer = Buffer.Vertex.New(GraphicsDevice, vertices, SharpDX.Direct3D11.ResourceUsage.Immutable);
 
       shadowInputLayout = VertexInputLayout.FromBuffer(0, vertexBuffer);
 
@@ -456,7 +455,10 @@ namespace Symetra {
       shadowEffect.Projection = projection;
       shadowEffect.View = _view;
       shadowEffect.Alpha = 0.5f;
+      // Applied after View, Projection and Alpha are set, so this frame's draw uses them.
+      shadowEffect.CurrentTechnique.Passes[0].Apply();
       GraphicsDevice.Draw(PrimitiveType.TriangleList, vertexBuffer.ElementCount);
+      vertexBuffer.Dispose();
     }
 
     /// <summary>
@@ -489,7 +491,10 @@ namespace Symetra {
       // Stride handed to the vertex buffer in DrawCubes; must match the layout above.
       vertexSize = offset;
 
-      // The stream is replaced on every call, sized exactly for this list.
+      // The stream is replaced on every call, sized exactly for this list; the old one is released.
+      if (vertexStream != null) {
+        vertexStream.Dispose();
+      }
       vertexStream = new DataStream(36 * numCubes * offset, true, true);
 
       foreach (SmallCube c in cubes) {
@@ -665,6 +670,7 @@ namespace Symetra {
       m_graphicsDeviceManager.GraphicsDevice.SetVertexInputLayout(InputLayout);
       // 12 triangles of 3 vertices per cube.
       m_graphicsDeviceManager.GraphicsDevice.Draw(PrimitiveType.TriangleList, numCubes * 12 * 3);
+      vertexBuffer.Dispose();
     }
 
     /// <summary>

@@ -139,8 +139,15 @@ namespace SharpDX.Toolkit.Graphics
         }
     }
 
-    public class Buffer
+    public class Buffer : IDisposable
     {
+        /// <summary>
+        /// Nothing here holds device memory, so there is nothing to release.
+        /// </summary>
+        public void Dispose()
+        {
+        }
+
         public static class Vertex
         {
             public static Buffer<T> New<T>(GraphicsDevice device, T[] data, ResourceUsage usage) where T : struct

@@ -127,6 +127,11 @@ namespace Symetra.Tests
             Assert.True(game.jumper.isOnGround);
             Assert.Equal(-0.65f, game.jumper.position.Y, 2);
 
+            // Dropped from high, it sinks deep into the shadow in one frame and is pushed back on top.
+            game.jumper.position = new Vector2(0, 0.5f);
+            Play(100);
+            Assert.Equal(-0.65f, game.jumper.position.Y, 2);
+
             game.jumper.position = new Vector2(-0.5f, -0.95f);
             Play(60, Keys.Right);
             Assert.True(game.jumper.position.X < -0.17f);
