@@ -7,7 +7,7 @@ using Xunit;
 namespace Symetra.Tests
 {
     /// <summary>
-    /// One test a job of ../shared/jobs.md, through the room and the dot joined as World joins them.
+    /// One test for each thing the game does, through the room and the dot joined as World joins them.
     /// </summary>
     public class JobTests
     {
@@ -34,7 +34,7 @@ namespace Symetra.Tests
         }
 
         [Fact]
-        public void J2_EnterHidesTheMenuAndSpaceShowsItAgain()
+        public void EnterHidesTheMenuAndSpaceShowsItAgain()
         {
             var menu = new Menu();
             menu.update(new KeyboardState(Keys.Space), null);
@@ -48,7 +48,7 @@ namespace Symetra.Tests
         }
 
         [Fact]
-        public void J4_TheDotFallsToTheFloorWalksJumpsAndStaysUnderTheCeiling()
+        public void TheDotFallsToTheFloorWalksJumpsAndStaysUnderTheCeiling()
         {
             NewRoom(new Vector2(0.9f, 0.9f), Wall.Side.FRONT);
             Play(60);
@@ -68,7 +68,7 @@ namespace Symetra.Tests
         }
 
         [Fact]
-        public void J5_WalkingPastASideEdgeCarriesTheDotOntoTheNextWall()
+        public void WalkingPastASideEdgeCarriesTheDotOntoTheNextWall()
         {
             NewRoom(new Vector2(0.9f, 0.9f), Wall.Side.FRONT);
             game.jumper.position = new Vector2(0.98f, -0.95f);
@@ -80,7 +80,7 @@ namespace Symetra.Tests
         }
 
         [Fact]
-        public void J6_TheLightMovesRelativeToTheCamera()
+        public void TheLightMovesRelativeToTheCamera()
         {
             var world = (World)Activator.CreateInstance(typeof(World), true);
             var light = new Light(Vector3.Zero);
@@ -99,7 +99,7 @@ namespace Symetra.Tests
         }
 
         [Fact]
-        public void J7_ACubeCastsItsOutlineOntoTheWallsItFaces()
+        public void ACubeCastsItsOutlineOntoTheWallsItFaces()
         {
             NewRoom(new Vector2(0.9f, 0.9f), Wall.Side.FRONT, new SmallCube(new Vector3(0.5f, 0.2f, 0.1f), 0.1f));
             Play(1);
@@ -120,7 +120,7 @@ namespace Symetra.Tests
         }
 
         [Fact]
-        public void J8_TheDotStandsOnAShadowAndIsPushedOutOfItsSide()
+        public void TheDotStandsOnAShadowAndIsPushedOutOfItsSide()
         {
             NewRoom(new Vector2(0.9f, 0.9f), Wall.Side.FRONT, new SmallCube(new Vector3(-0.05f, -0.45f, 0.4f), 0.1f));
             Play(100);
@@ -138,7 +138,7 @@ namespace Symetra.Tests
         }
 
         [Fact]
-        public void J9_TheCameraFollowsTheDotWhereItIsDrawn()
+        public void TheCameraFollowsTheDotWhereItIsDrawn()
         {
             NewRoom(new Vector2(0.9f, 0.9f), Wall.Side.FRONT);
             game.jumper.position = new Vector2(0.3f, -0.2f);
@@ -152,7 +152,7 @@ namespace Symetra.Tests
         }
 
         [Fact]
-        public void J10_TouchingTheGoalOnItsWallWinsTheLevel()
+        public void TouchingTheGoalOnItsWallWinsTheLevel()
         {
             NewRoom(new Vector2(0.3f, -0.95f), Wall.Side.BACK);
             game.jumper.position = new Vector2(0.3f, -0.95f);
