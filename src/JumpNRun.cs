@@ -42,17 +42,17 @@ namespace Symetra
             foreach (Shadow shadow in shadows)
             {
                 Vector2 vector = Vector2.One;
-                Vector2 temp = Vector2.One;
-                Vector2 temp2 = Vector2.One;
+                Vector2 start = Vector2.One;
+                Vector2 end = Vector2.One;
                 for (int i = 0; i < shadow.cornerPositions.Count; i++)
                 {
-                    temp = shadow.cornerPositions[i];
-                    temp2 = shadow.cornerPositions[(i + 1) %(shadow.cornerPositions.Count)];
-                    vector = temp2 - temp;
-                    float testdingens = Helpers.DistanceBetweenCircleLine(jumper.position, jumper.radius, temp, temp2);
+                    start = shadow.cornerPositions[i];
+                    end = shadow.cornerPositions[(i + 1) %(shadow.cornerPositions.Count)];
+                    vector = end - start;
+                    float distance = Helpers.DistanceBetweenCircleLine(jumper.position, jumper.radius, start, end);
                     // Reacts only between slight contact and an overlap of one diameter; deeper
                     // overlap is ignored so the dot does not snap across a shadow.
-                    if (testdingens <= 0.001 && testdingens > -jumper.radius * 2)
+                    if (distance <= 0.001 && distance > -jumper.radius * 2)
                     {
                         if(vector.X < 0)
                         {
@@ -62,13 +62,13 @@ namespace Symetra
                         
                         // A shallow touch sets ground contact without pushing, so a resting dot
                         // does not jitter.
-                        if(testdingens >= -0.01)
+                        if(distance >= -0.01)
                         {
                             break;
                         }
                         // The right-hand normal of the edge points out of the shadow for the
                         // winding built by Shadow.
-                        jumper.moveOutOfIntersection(new Vector2(vector.Y, -vector.X), testdingens);
+                        jumper.moveOutOfIntersection(new Vector2(vector.Y, -vector.X), distance);
                         break;
                     }
                 }
@@ -77,22 +77,22 @@ namespace Symetra
         public void HandleBoxCollision(Shadow shadow)
         {
             Vector2 vector = Vector2.One;
-            Vector2 temp = Vector2.One;
-            Vector2 temp2 = Vector2.One;
+            Vector2 start = Vector2.One;
+            Vector2 end = Vector2.One;
             for (int i = 0; i < 4; i++)
             {
-                temp = shadow.cornerPositions[i];
-                temp2 = shadow.cornerPositions[(i + 1) % 4];
-                vector = temp2 - temp;
-                float testdingens = Helpers.DistanceBetweenCircleLine(jumper.position, jumper.radius, temp, temp2);
-                if (testdingens <= 0 && testdingens > -0.01f)
+                start = shadow.cornerPositions[i];
+                end = shadow.cornerPositions[(i + 1) % 4];
+                vector = end - start;
+                float distance = Helpers.DistanceBetweenCircleLine(jumper.position, jumper.radius, start, end);
+                if (distance <= 0 && distance > -0.01f)
                 {
                     if (vector.X < 0)
                     {
                         jumper.isOnGround = true;
                         jumper.isSliding = false;
                     }
-                    jumper.moveOutOfIntersection(new Vector2(vector.Y, -vector.X), testdingens);
+                    jumper.moveOutOfIntersection(new Vector2(vector.Y, -vector.X), distance);
                     return;
                 }
             }
@@ -101,22 +101,22 @@ namespace Symetra
         public void HandlePentagonCollision(Shadow shadow)
         {
             Vector2 vector = Vector2.One;
-            Vector2 temp = Vector2.One;
-            Vector2 temp2 = Vector2.One;
+            Vector2 start = Vector2.One;
+            Vector2 end = Vector2.One;
             for (int i = 0; i < 5; i++)
             {
-                temp = shadow.cornerPositions[i];
-                temp2 = shadow.cornerPositions[(i + 1) % 5];
-                vector = temp2 - temp;
-                float testdingens = Helpers.DistanceBetweenCircleLine(jumper.position, jumper.radius, temp, temp2);
-                if (testdingens <= 0 && testdingens > -0.01f)
+                start = shadow.cornerPositions[i];
+                end = shadow.cornerPositions[(i + 1) % 5];
+                vector = end - start;
+                float distance = Helpers.DistanceBetweenCircleLine(jumper.position, jumper.radius, start, end);
+                if (distance <= 0 && distance > -0.01f)
                 {
                     if (vector.X < 0)
                     {
                         jumper.isOnGround = true;
                         jumper.isSliding = false;
                     }
-                    jumper.moveOutOfIntersection(new Vector2(vector.Y, -vector.X), testdingens);
+                    jumper.moveOutOfIntersection(new Vector2(vector.Y, -vector.X), distance);
                     return;
                 }
             }
@@ -125,22 +125,22 @@ namespace Symetra
         public void HandleHexagonCollision(Shadow shadow)
         {
             Vector2 vector = Vector2.One;
-            Vector2 temp = Vector2.One;
-            Vector2 temp2 = Vector2.One;
+            Vector2 start = Vector2.One;
+            Vector2 end = Vector2.One;
             for (int i = 0; i < 6; i++)
             {
-                temp = shadow.cornerPositions[i];
-                temp2 = shadow.cornerPositions[(i + 1) % 6];
-                vector = temp2 - temp;
-                float testdingens = Helpers.DistanceBetweenCircleLine(jumper.position, jumper.radius, temp, temp2);
-                if (testdingens <= 0 && testdingens > -0.01f)
+                start = shadow.cornerPositions[i];
+                end = shadow.cornerPositions[(i + 1) % 6];
+                vector = end - start;
+                float distance = Helpers.DistanceBetweenCircleLine(jumper.position, jumper.radius, start, end);
+                if (distance <= 0 && distance > -0.01f)
                 {
                     if (vector.X < 0)
                     {
                         jumper.isOnGround = true;
                         jumper.isSliding = false;
                     }
-                    jumper.moveOutOfIntersection(new Vector2(vector.Y, -vector.X), testdingens);
+                    jumper.moveOutOfIntersection(new Vector2(vector.Y, -vector.X), distance);
                     return;
                 }
             }

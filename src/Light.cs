@@ -18,14 +18,14 @@ namespace Symetra
         /// Moves the light with the keys relative to the camera direction, one key per frame, then
         /// clamps each axis to the room box from -1 to 1.
         /// </summary>
-        public void update(KeyboardState keyboardstate, List<SmallCube> _cube)
+        public void update(KeyboardState keyboardstate, List<SmallCube> cubes)
         {
-            foreach (SmallCube _cubes in _cube)
+            foreach (SmallCube cube in cubes)
             {
-                double spam = Vector3.Distance(this.position, _cubes.position);
+                double distance = Vector3.Distance(this.position, cube.position);
                 // Whenever the light is this close to a cube, it keeps only 1% of its position,
                 // pulling it hard toward the room centre.
-                if (spam <= System.Math.Sqrt(System.Math.Pow(_cubes.scale, 3)))
+                if (distance <= System.Math.Sqrt(System.Math.Pow(cube.scale, 3)))
                 {
                     position = Vector3.Subtract(position, Vector3.Multiply(position, 0.99f));
                 }
@@ -34,39 +34,39 @@ namespace Symetra
             // Projects the camera direction onto the floor and normalises it, so W and S move
             // horizontally whatever the camera pitch; a camera straight above the origin makes the
             // length zero.
-            Vector3 campos = -World.cameraPositionGetter;
-            campos.Y = 0;
-            campos /= campos.Length();
-            campos *= new Vector3(-1, 1, 1);
-            Vector3 sidecam = Vector3.Cross(campos, new Vector3(0, 1, 0));
+            Vector3 cameraDirection = -World.cameraPositionGetter;
+            cameraDirection.Y = 0;
+            cameraDirection /= cameraDirection.Length();
+            cameraDirection *= new Vector3(-1, 1, 1);
+            Vector3 cameraSide = Vector3.Cross(cameraDirection, new Vector3(0, 1, 0));
             // Step size per frame for each key.
-            float blub = 0.010f;
+            float step = 0.010f;
             if (keyboardstate.IsKeyDown(Keys.D))
             {
-                position -= sidecam * blub;
+                position -= cameraSide * step;
             }
             else if (keyboardstate.IsKeyDown(Keys.A))
             {
-                position += sidecam * blub;
+                position += cameraSide * step;
             }
             else if (keyboardstate.IsKeyDown(Keys.W))
             {
-                position += campos * blub;
+                position += cameraDirection * step;
 
 
             }
             else if (keyboardstate.IsKeyDown(Keys.S))
             {
-                position -= campos * blub;
+                position -= cameraDirection * step;
             }
 
             else if (keyboardstate.IsKeyDown(Keys.Q) && position.Y >= -1)
             {
-                position -= new Vector3(0, 1, 0) * blub;
+                position -= new Vector3(0, 1, 0) * step;
             }
             else if (keyboardstate.IsKeyDown(Keys.E) && position.Y <= 1)
             {
-                position += new Vector3(0, 1, 0) * blub;
+                position += new Vector3(0, 1, 0) * step;
             }
 
 
