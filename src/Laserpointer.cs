@@ -176,8 +176,8 @@ namespace Symetra
         {
             // sqrt(0.75) is about 0.866 and shortSide is about 0.567; these are the unit offsets
             // of the hexagon corners around the centre.
-            float verySmallNumber = (float)System.Math.Sqrt(0.75);
-            float shortSide = 1 - (verySmallNumber / 2);
+            float halfSqrt3 = (float)System.Math.Sqrt(0.75);
+            float shortSide = 1 - (halfSqrt3 / 2);
             float radius = pointer.radius;
             int number;
             if (pointer.position.X + pointer.radius > 1 || pointer.position.X - pointer.radius < -1) { number = 2; }
@@ -186,11 +186,11 @@ namespace Symetra
             World.ShadowHexagon[] hexagons = new World.ShadowHexagon[number];
             hexagons[0] = new World.ShadowHexagon(
                 new Vector2(0, 1) * radius + pointer.position,
-                new Vector2(-verySmallNumber, shortSide) * radius + pointer.position,
-                new Vector2(-verySmallNumber, -shortSide) * radius + pointer.position,
+                new Vector2(-halfSqrt3, shortSide) * radius + pointer.position,
+                new Vector2(-halfSqrt3, -shortSide) * radius + pointer.position,
                 new Vector2(0, -1) * radius + pointer.position,
-                new Vector2(verySmallNumber, -shortSide) * radius + pointer.position,
-                new Vector2(verySmallNumber, shortSide) * radius + pointer.position, 
+                new Vector2(halfSqrt3, -shortSide) * radius + pointer.position,
+                new Vector2(halfSqrt3, shortSide) * radius + pointer.position, 
                 pointer.wall.side);
             if(number == 2)
             {
@@ -208,11 +208,11 @@ namespace Symetra
                 }
                 hexagons[1] = new World.ShadowHexagon(
                 new Vector2(0, 1) * radius + pointer.position + offset,
-                new Vector2(-verySmallNumber, shortSide) * radius + pointer.position + offset,
-                new Vector2(-verySmallNumber, -shortSide) * radius + pointer.position + offset,
+                new Vector2(-halfSqrt3, shortSide) * radius + pointer.position + offset,
+                new Vector2(-halfSqrt3, -shortSide) * radius + pointer.position + offset,
                 new Vector2(0, -1) * radius + pointer.position + offset,
-                new Vector2(verySmallNumber, -shortSide) * radius + pointer.position + offset,
-                new Vector2(verySmallNumber, shortSide) * radius + pointer.position + offset,
+                new Vector2(halfSqrt3, -shortSide) * radius + pointer.position + offset,
+                new Vector2(halfSqrt3, shortSide) * radius + pointer.position + offset,
                 nextwall);
             }
             return hexagons;
