@@ -156,7 +156,7 @@ namespace Symetra
             return shadows;
         }
 
-        public Vector3 getLightPostion()
+        public Vector3 getLightPosition()
         {
             return light.position;
         }

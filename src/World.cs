@@ -116,7 +116,7 @@ namespace Symetra {
     RasterizerState backfaceCullingState;
     RasterizerState frontfaceCullingState;
     RasterizerState noneCullingState;
-    DepthStencilState depthStencilStateState;
+    DepthStencilState depthStencilState;
     SamplerState linearSamplerState;
     BlendState blendStateOpaque;
 
@@ -199,7 +199,7 @@ namespace Symetra {
       rasterizerStateDescription.CullMode = CullMode.None;
       noneCullingState = RasterizerState.New(GraphicsDevice, "CullModeNone", rasterizerStateDescription);
       DepthStencilStateDescription depthStencilStateDescription = DepthStencilStateDescription.Default();
-      depthStencilStateState = DepthStencilState.New(GraphicsDevice, "NormalZBufferUse", depthStencilStateDescription);
+      depthStencilState = DepthStencilState.New(GraphicsDevice, "NormalZBufferUse", depthStencilStateDescription);
       SamplerStateDescription samplerStateDescription = SamplerStateDescription.Default();
       // Wrap addressing makes texture coordinates outside 0 to 1 repeat the texture.
       samplerStateDescription.AddressV = TextureAddressMode.Wrap;
@@ -286,11 +286,11 @@ namespace Symetra {
     }
 
     protected void DrawBox(GameTime gameTime) {
-      GraphicsDevice.SetDepthStencilState(depthStencilStateState);
+      GraphicsDevice.SetDepthStencilState(depthStencilState);
       GraphicsDevice.SetBlendState(blendStateOpaque);
 
       // The shader's light position is refreshed each frame from the current room.
-      m_simpleEffect.ConstantBuffers["Transforms"].Parameters["lightPos"].SetValue(outerCube.getLightPostion());
+      m_simpleEffect.ConstantBuffers["Transforms"].Parameters["lightPos"].SetValue(outerCube.getLightPosition());
 
       drawModel(model, GraphicsDevice,
           Matrix.Identity, _viewProjection);
