@@ -27,7 +27,6 @@ namespace Symetra
             // The wall is switched before moving, so collision below uses the wall the dot was on
             // at frame start even if it just crossed an edge.
             this.jumper.updateWall(walls);
-            Vector2 position = this.jumper.position;
             jumper.update(keystate);
             CollideLaserWithShadows(this.jumper.wall.getShadows());
         }

@@ -71,35 +71,35 @@ namespace Symetra
 
 
             // Clamping tests a copy of the position taken before any axis is clamped.
-            Vector3 checkpos = Vector3.Add(position, new Vector3(0, 0, 0));
+            Vector3 checkpos = position;
 
             if (checkpos.X < -1)
             {
-                position = Vector3.Add(new Vector3(-1, 0, 0), new Vector3(0, position.Y, position.Z));
+                position = new Vector3(-1, position.Y, position.Z);
             }
             if (checkpos.X > 1)
             {
-                position = Vector3.Add(new Vector3(1, 0, 0), new Vector3(0, position.Y, position.Z));
+                position = new Vector3(1, position.Y, position.Z);
             }
             if (checkpos.Y < -1)
             {
 
-                position = Vector3.Add(new Vector3(0, -1, 0), new Vector3(position.X, 0, position.Z));
+                position = new Vector3(position.X, -1, position.Z);
             }
             if (checkpos.Y > 1)
             {
 
-                position = Vector3.Add(new Vector3(0, 1, 0), new Vector3(position.X, 0, position.Z));
+                position = new Vector3(position.X, 1, position.Z);
             }
             if (checkpos.Z < -1)
             {
 
-                position = Vector3.Add(new Vector3(0, 0, -1), new Vector3(position.X, position.Y, 0));
+                position = new Vector3(position.X, position.Y, -1);
             }
             if (checkpos.Z > 1)
             {
 
-                position = Vector3.Add(new Vector3(0, 0, 1), new Vector3(position.X, position.Y, 0));
+                position = new Vector3(position.X, position.Y, 1);
             }
         }
     }

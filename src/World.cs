@@ -257,7 +257,7 @@ namespace Symetra {
       Vector2 unitMouseDelta = new Vector2(mouseState.X - 0.5f, mouseState.Y - 0.5f);
 
       if (!keyboardState.IsKeyDown(Keys.I)) {
-          cameraPosition = Vector3.Add(new Vector3(0f, 0f, 0f), -Helpers.jumpertoview(jumpNRun)) * new Vector3(-1, 1, 1);
+          cameraPosition = -Helpers.jumpertoview(jumpNRun) * new Vector3(-1, 1, 1);
       }
 
       // The room updates before the walker, from the same keyboard state.
