@@ -254,8 +254,6 @@ namespace Symetra {
       keyboardState = keyboardManager.GetState();
       mouseState = mouseManager.GetState();
 
-      Vector2 unitMouseDelta = new Vector2(mouseState.X - 0.5f, mouseState.Y - 0.5f);
-
       if (!keyboardState.IsKeyDown(Keys.I)) {
           cameraPosition = -Helpers.jumpertoview(jumpNRun) * new Vector3(-1, 1, 1);
       }
