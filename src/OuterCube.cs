@@ -165,13 +165,13 @@ namespace Symetra
         {
             float size = 0.1f;
             float halfSqrt3 = (float)Math.Sqrt(0.75);
-            float close = 1 - halfSqrt3 / 2;
+            float shortSide = 1 - halfSqrt3 / 2;
 
             // With size 0.1 the vertices sit at (0, ±0.1) and (±0.0866, ±0.0567) around finalPos,
             // listed counterclockwise from the top.
-            return new World.ShadowHexagon(new Vector2(0, 1) * size + finalPos, new Vector2(-halfSqrt3, close) * size + finalPos,
-                                           new Vector2(-halfSqrt3, -close) * size + finalPos, new Vector2(0, -1) * size + finalPos,
-                                           new Vector2(halfSqrt3, -close) * size + finalPos, new Vector2(halfSqrt3, close) * size + finalPos,finalSide);
+            return new World.ShadowHexagon(new Vector2(0, 1) * size + finalPos, new Vector2(-halfSqrt3, shortSide) * size + finalPos,
+                                           new Vector2(-halfSqrt3, -shortSide) * size + finalPos, new Vector2(0, -1) * size + finalPos,
+                                           new Vector2(halfSqrt3, -shortSide) * size + finalPos, new Vector2(halfSqrt3, shortSide) * size + finalPos,finalSide);
         }
     }
 }
